@@ -151,6 +151,7 @@ public class GameManager : Singleton<GameManager> {
 			print("<color=red>ERROR:</color> Block '" + block.name + "' attempting to add itself to a non-empty space! (" + xIndex + "," + yIndex + ") Retrying with next-higher space...");
 			block.fixMe = true;
 			Place(xIndex, yIndex + 1, block);
+			return;
 		}
 		
 		// If block is at the top of the grid, the game is over
