@@ -18,7 +18,7 @@ public class GameTests {
 	PieceMaker maker;
 	
 	public GameTests() {
-		PlayerPrefs.path = Path.GetTempFileName();
+		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
 		UnityEngine.Random.InitState(3);
 		Load();
 	}
