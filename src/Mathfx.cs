@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Interpolations with the signature of Mathf.Lerp, so they can be handed to a Positionator.
@@ -8,7 +9,7 @@ public static class Mathfx {
 	/// Straight line from start to end; value is clamped to 0..1.
 	/// </summary>
 	public static float Lerp(float start, float end, float value) {
-		return start + (end - start) * Clamp01(value);
+		return Mathf.Lerp(start, end, value);
 	}
 	
 	/// <summary>

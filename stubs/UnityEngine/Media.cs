@@ -84,7 +84,12 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		// The enabled camera tagged MainCamera.
 		public static Camera main {
-			get { return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).tag == "MainCamera"); }
+			get {
+				foreach(Camera camera in FindObjectsOfType(typeof(Camera))) {
+					if(camera.enabled && camera.tag == "MainCamera") return camera;
+				}
+				return null;
+			}
 		}
 	}
 
