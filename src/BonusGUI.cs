@@ -132,7 +132,7 @@ public class BonusGUI : MonoBehaviour {
 	}
 	
 	private IEnumerator DoFlyCombo() {
-		float r = comboRect.y + 45;
+		float r = yBase + 45;
 		// Moves the combo text 80 units lower when a multi-clear label is also visible.
 		if(showDouble || showTriple || showQuadruple) {
 			r += 80;
@@ -146,8 +146,7 @@ public class BonusGUI : MonoBehaviour {
 		}
 	}
 	private IEnumerator DoFlyMultiple() {
-		// Each call starts from the current y, so overlapping calls can push the label further.
-		float r = bonusRect.y + 45;
+		float r = yBase + 45;
 		float t = 0;
 		while(t < fadeTime) {
 			t += Time.deltaTime;

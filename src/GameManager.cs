@@ -365,6 +365,12 @@ public class GameManager : Singleton<GameManager> {
 		if(y >= gameHeight || cells[y, x] == null) {
 			return;
 		}
+		
+		// A square pushed past the top row ends the game, like one placed into it.
+		if(y == gameHeight - 1) {
+			DoGameOver();
+			return;
+		}
 			
 		PushFrom(x, y + 1);
 		cells[y+1, x] = cells[y, x];
@@ -557,10 +563,10 @@ public class GameManager : Singleton<GameManager> {
 			Destroy(square.gameObject);
 		}
 		
-		// FindObjectOfType returns one object, so only one Translator's object is destroyed.
-		var translators = FindObjectOfType(typeof(Translator)) as Translator;
-		if(translators) {
-			Destroy(translators.gameObject);
+		// Destroy the falling piece and the next piece beside the board
+		Translator[] translators = FindObjectsOfType(typeof(Translator)) as Translator[];
+		foreach(Translator translator in translators) {
+			Destroy(translator.gameObject);
 		}
 		
 		// Download the water back to ground level

@@ -33,6 +33,8 @@ public class Positionator : MonoBehaviour {
 	public void Go() {
 		if(!moving) {
 			moving = true;
+			// A finished move's coroutine may still be waiting out its last step; it must not resume.
+			StopAllCoroutines();
 			StartCoroutine(MoveBody());
 		}
 		else {

@@ -30,7 +30,7 @@ public class Translator : MonoBehaviour {
 		rotator = GetComponent<Rotator>();
 		
 		// Be a tiny bit more demanding for high-scoring players
-		fallSpeed += 0.01f * (gameManager.scoreGUI.Lines % 10);
+		fallSpeed += 0.01f * gameManager.scoreGUI.Lines;
 		
 		// Soft drop is always 0.3 faster than the current base speed.
 		fastFallSpeed = fallSpeed + 0.3f;

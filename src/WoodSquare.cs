@@ -77,13 +77,12 @@ public class WoodSquare : Square {
 		
 		float tD = 0.05f;
 		float tE = 0;
-		// tD equals the wait interval, so the loop usually runs once or twice before the block is
-		// destroyed.
+		// Fades to black a frame at a time over tD seconds, then the block is destroyed.
 		while(tE < tD) {
 			tE += Time.deltaTime;
 			
 			r.color = Color.Lerp(ci, Color.black, tE / tD);
-			yield return new WaitForSeconds(0.05f);
+			yield return null;
 		}
 		Destroy(gameObject);
 	}

@@ -212,6 +212,14 @@ public class GameTests {
 		Run(30);
 		Assert.Equal(0.3f, game.GetComponent<Positionator>().target.y, 3);
 		Assert.Equal(0.3f, game.waterHeight, 1);
+		
+		// A rise straight after the reset's move has ended eases alone, not twice as fast.
+		var mover = game.GetComponent<Positionator>();
+		game.Reset();
+		while(mover.moving) Run(1);
+		game.UpdateWater(10);
+		Run(30);
+		Assert.InRange(game.waterHeight, 0.35f, 0.45f);
 	}
 	
 	[Fact]
@@ -250,6 +258,7 @@ public class GameTests {
 	
 	[Fact]
 	public void WoodFloatsToTheSurfacePushingTheColumnAboveAndMetalSinks() {
+		Deal(PieceMaker.PieceType.StraightBlock, Metal);
 		Square wood = Put(Wood, 3, 0), load = Put(Metal, 3, 1), metal = Put(Metal, 6, 0);
 		game.UpdateWater(35);
 		Begin();
@@ -258,6 +267,13 @@ public class GameTests {
 		Assert.Same(load, game.cells[4, 3]);
 		Assert.Same(metal, game.cells[0, 6]);
 		Assert.Equal(3.5f, wood.transform.position.y);
+		
+		// Floating on, it pushes the column to the top row and then past it: the game is over.
+		for(int y = 5; y < 14; y++) Put(Metal, 3, y);
+		game.UpdateWater(20);
+		Run(100);
+		Assert.True(game.resetting);
+		Assert.Contains("GAME OVER", Engine.drawn);
 	}
 	
 	[Fact]
@@ -287,12 +303,12 @@ public class GameTests {
 	
 	[Fact]
 	public void PiecesFallALittleFasterWithLines() {
-		game.scoreGUI.Lines = 3;
+		game.scoreGUI.Lines = 13;
 		Begin();
 		Transform piece = Falling().transform;
 		float y = piece.position.y;
 		Run(30);
-		Assert.InRange(y - piece.position.y, 24 * 0.08f, 26 * 0.08f);
+		Assert.InRange(y - piece.position.y, 24 * 0.18f, 26 * 0.18f);
 	}
 	
 	[Fact]

@@ -68,6 +68,9 @@ namespace UnityEngine {
 		public void StartCoroutine(IEnumerator routine) {
 			Engine.StartCoroutine(this, routine);
 		}
+		public void StopAllCoroutines() {
+			Engine.StopCoroutines(this);
+		}
 		public static void print(object message) { Debug.Log(message); }
 	}
 
