@@ -97,7 +97,7 @@ public class Translator : MonoBehaviour {
 			// A nearly vertical normal means a floor contact; anything else is a side hit and
 			// reverses the shift.
 			if(Mathf.Abs(c.normal.y) > 0.99f) {
-				if(CheckFalseALarm(c.point)) {
+				if(CheckFalseAlarm(c.point)) {
 					continue;
 				}
 				StopBlock();
@@ -119,7 +119,7 @@ public class Translator : MonoBehaviour {
 	}
 	
 	// Makes sure the coll is actually an overlap and not a false Yahtzee
-	private bool CheckFalseALarm(Vector2 point) {
+	private bool CheckFalseAlarm(Vector2 point) {
 		print("Checking false alarm... rotating: " + rotator.rotating);
 		// Contacts reported during a rotation are ignored.
 		if(rotator.rotating || rotator.rotatingBack) {
