@@ -132,25 +132,25 @@ public class BonusGUI : MonoBehaviour {
 	}
 	
 	private IEnumerator DoFlyCombo() {
-		float r = yBase + 45;
+		float startY = yBase + 45;
 		// Moves the combo text 80 units lower when a multi-clear label is also visible.
 		if(showDouble || showTriple || showQuadruple) {
-			r += 80;
+			startY += 80;
 		}
 		float t = 0;
 		while(t < fadeTime) {
 			t += Time.deltaTime;
 			// Rises 45 units with a Berp ease over fadeTime.
-			comboRect.y = Mathfx.Berp(r, r - 45, t / fadeTime);
+			comboRect.y = Mathfx.Berp(startY, startY - 45, t / fadeTime);
 			yield return new WaitForFixedUpdate();
 		}
 	}
 	private IEnumerator DoFlyMultiple() {
-		float r = yBase + 45;
+		float startY = yBase + 45;
 		float t = 0;
 		while(t < fadeTime) {
 			t += Time.deltaTime;
-			bonusRect.y = Mathfx.Berp(r, r - 45, t / fadeTime);
+			bonusRect.y = Mathfx.Berp(startY, startY - 45, t / fadeTime);
 			yield return new WaitForFixedUpdate();
 		}
 	}

@@ -163,9 +163,9 @@ public abstract class Square : MonoBehaviour {
 		// Play bubbles effect
 		if(transform.position.y < gameManager.waterHeight - 1.95f && canPlayBubbles) {
 			canPlayBubbles = false;
-			var bu = (GameObject) Object.Instantiate(bubbleFX, new Vector3(transform.position.x, transform.position.y + 0.5f, -1), Quaternion.identity);
-			bu.transform.parent = transform;
-			Destroy(bu, 2);
+			var bubbles = (GameObject) Object.Instantiate(bubbleFX, new Vector3(transform.position.x, transform.position.y + 0.5f, -1), Quaternion.identity);
+			bubbles.transform.parent = transform;
+			Destroy(bubbles, 2);
 		}
 		
 		// Save previous states

@@ -73,15 +73,15 @@ public class WoodSquare : Square {
 	private IEnumerator DoBurnFX() {
 		print(name + " :: DoBurnFX() [" + xIndex + "," + yIndex + "]  (" + transform.position.x + ", " + transform.position.y + ")");
 		var r = GetComponent<SpriteRenderer>();
-		var ci = r.color;
+		var startColor = r.color;
 		
-		float tD = 0.05f;
-		float tE = 0;
-		// Fades to black a frame at a time over tD seconds, then the block is destroyed.
-		while(tE < tD) {
-			tE += Time.deltaTime;
+		float fadeTime = 0.05f;
+		float elapsed = 0;
+		// Fades to black a frame at a time over fadeTime seconds, then the block is destroyed.
+		while(elapsed < fadeTime) {
+			elapsed += Time.deltaTime;
 			
-			r.color = Color.Lerp(ci, Color.black, tE / tD);
+			r.color = Color.Lerp(startColor, Color.black, elapsed / fadeTime);
 			yield return null;
 		}
 		Destroy(gameObject);
