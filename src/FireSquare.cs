@@ -36,7 +36,7 @@ public class FireSquare : Square {
 			// Drowning lowers the water by two increments, for example 0.2 with waterIncrement
 			// 0.1. The effect is removed after 0.45 s.
 			gameManager.UpdateWater(-2);
-			Destroy(Instantiate(drownFX, transform.position, Quaternion.identity) as GameObject, 0.45f);
+			Destroy(Instantiate(drownFX, transform.position, Quaternion.identity), 0.45f);
 			Destroy(this.gameObject);
 		}
 	}

@@ -177,7 +177,7 @@ public abstract class Square : MonoBehaviour {
 	
 	public virtual void OnTriggerEnter2D(Collider2D col) {
 		if(state != SquareState.Still && canPlaySplash && col.tag == "WaterLevel") {
-			Destroy(Instantiate(splashFX, (Vector2) new Vector2(transform.position.x, gameManager.waterHeight), Quaternion.identity), 0.45f);
+			Destroy(Instantiate(splashFX, new Vector2(transform.position.x, gameManager.waterHeight), Quaternion.identity), 0.45f);
 			canPlaySplash = false;
 			
 			// Blocks further splashes from this block for 0.5 s.
