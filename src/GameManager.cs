@@ -218,14 +218,14 @@ public class GameManager : Singleton<GameManager> {
 			}
 			
 			// Move nextPiece to spawn and activate it
-			nextPiece.transform.position = new Vector3(10 / 2 - 0.5f, 21);
+			nextPiece.transform.position = new Vector3(gameWidth / 2 - 0.5f, 21);
 			nextPiece.GetComponent<Translator>().enabled = true;
 			nextPiece.GetComponent<Rotator>().enabled = true;
 			nextPiece.GetComponent<Collider2D>().enabled = true;
 			
 			// Make a new next piece
 			nextPiece = pieceMaker.RandomPiece();
-			nextPiece.transform.position = new Vector3(10+4, 15+1, -3f); // Z-3 so it stands out
+			nextPiece.transform.position = new Vector3(gameWidth + 4, gameHeight + 1, -3f); // Z-3 so it stands out
 			
 			// Mode flags
 			canAddPiece = false;

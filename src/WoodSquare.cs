@@ -34,7 +34,7 @@ public class WoodSquare : Square {
 		if(yIndex < gameManager.waterIndex - 1) {
 			SetDestination(xIndex, yIndex + 1, floatSpeed);
 		} else {
-			SetDestination(xIndex, yIndex + 1, 0.5f, Mathfx.Berp);
+			SetDestination(xIndex, yIndex + 1, floatSpeed, Mathfx.Berp);
 		}
 	}
 	
